@@ -2,6 +2,7 @@ using EVNONEX.BIM.AI.Core.Analyzers;
 using EVNONEX.BIM.AI.Core.Parsers;
 using EVNONEX.BIM.AI.Core.Standards;
 using EVNONEX.BIM.AI.Core.AI;
+using EVNONEX.BIM.AI.Core.Projects;
 using EVNONEX.BIM.AI.Desktop.Models;
 using EVNONEX.BIM.AI.Desktop.Services;
 using EVNONEX.BIM.AI.Data.Repositories;

@@ -4,8 +4,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using EVNONEX.BIM.AI.Core.Interfaces;
-using EVNONEX.BIM.AI.Core.Models;
 using Microsoft.Extensions.Logging;
 
 namespace EVNONEX.BIM.AI.Desktop.Services
