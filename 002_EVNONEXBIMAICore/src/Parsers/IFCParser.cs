@@ -98,8 +98,8 @@ public class IFCParser : IIFCParser
 
         // Build materials list
         var materials = parseResult.Entities
-            .Where(e => e.Value.EntityType.Equals("IFCPROPERTYSET", StringComparison.OrdinalIgnoreCase))
-            .Select(e => ExtractStringParam(e.Value.Parameters, 2))
+            .Where(e => e.Value.EntityType.Equals("IFCMATERIAL", StringComparison.OrdinalIgnoreCase))
+            .Select(e => ExtractStringParam(e.Value.Parameters, 0))
             .Where(n => !string.IsNullOrEmpty(n))
             .Distinct()
             .OrderBy(n => n)
@@ -115,8 +115,7 @@ public class IFCParser : IIFCParser
         // Project name
         var projectEntity = parseResult.Entities.Values
             .FirstOrDefault(e => e.EntityType.Equals("IFCPROJECT", StringComparison.OrdinalIgnoreCase));
-        // The name is the third quoted string in the project's parameters, under the same
-        // quoted-string indexing as ExtractStringParam.
+        // The name is the project's parameter at position 2, the Name of every IfcRoot entity.
         var projectName = projectEntity != null
             ? ExtractStringParam(projectEntity.Parameters, 2)
             : "Unknown Project";
@@ -681,22 +680,13 @@ public class IFCParser : IIFCParser
 
     /// <summary>
     /// Extracts a string parameter value at the specified parameter index from STEP entity parameters.
-    /// Handles quoted strings and sequential parameter parsing.
+    /// The index counts parameter positions, so in "'a',$,'b'" index 1 is the unset $ and gives "".
     /// </summary>
     private static string ExtractStringParam(string parameters, int index)
     {
         try
         {
-            // Simple approach: find all single-quoted strings in the parameters
-            var matches = System.Text.RegularExpressions.Regex.Matches(parameters, @"'([^']*)'");
-            // The index counts quoted strings, not parameter positions. In "'a',$,'b'", index 1
-            // returns "b", because the $ is skipped.
-            if (index < matches.Count)
-            {
-                return matches[index].Groups[1].Value;
-            }
-
-            // Fallback: split by comma and extract the nth parameter
+            // Split by top-level commas and extract the nth parameter
             var parts = SplitParameters(parameters);
             if (index < parts.Count)
             {
