@@ -170,8 +170,10 @@ public class ProjectAndIntelligenceTests
         Assert.Equal("12500000", found["budget"]);
 
         Assert.Equal("3000000", nlp.ExtractNumbers("Budget: 3,000,000")["budget"]);
-        Assert.Equal("2500", nlp.ExtractNumbers("2500 square metres across 3 levels, £2.1 million")["area"]);
-        Assert.Equal("2100000", nlp.ExtractNumbers("2500 square metres across 3 levels, £2.1 million")["budget"]);
+        found = nlp.ExtractNumbers("2500 square metres across 3 levels, £2.1 million");
+        Assert.Equal("2500", found["area"]);
+        Assert.Equal("3", found["storeys"]);
+        Assert.Equal("2100000", found["budget"]);
         Assert.Empty(nlp.ExtractNumbers("a firm 20 metres away on level ground"));
     }
 
