@@ -39,7 +39,6 @@ namespace EVNONEX.BIM.AI.Desktop
                     null,
                     userDataFolder,
                     new CoreWebView2EnvironmentOptions(
-                        additionalBrowserArguments: "--disable-web-security --allow-file-access-from-files",
                         language: System.Threading.Thread.CurrentThread.CurrentUICulture.Name
                     )
                 );
@@ -120,7 +119,7 @@ namespace EVNONEX.BIM.AI.Desktop
         {
             if (WebView?.CoreWebView2 != null)
             {
-                await Dispatcher.InvokeAsync(async () =>
+                await await Dispatcher.InvokeAsync(async () =>
                 {
                     await WebView.CoreWebView2.ExecuteScriptAsync(script);
                 });

@@ -57,6 +57,10 @@ public class ProjectAndIntelligenceTests
         Assert.False((bool)wrong["success"]!);
         Assert.Equal("Incorrect PIN", (string)wrong["message"]!);
 
+        var relock = await _f.Send("project:lock", new { id, pin = "5678" });
+        Assert.Equal("Project is already locked", (string)relock["message"]!);
+        Assert.False((bool)(await _f.Send("project:unlock", new { id, pin = "5678" }))["success"]!);
+
         Assert.Equal("Project unlocked", (string)(await _f.Send("project:unlock", new { id, pin = "1234" }))["message"]!);
         Assert.False((bool)(await _f.Send("project:check-lock", new { id }))["data"]!["isLocked"]!);
     }

@@ -80,6 +80,9 @@ public class SettingsAndSystemTests
             Assert.StartsWith(Path.Combine(_f.Home, "Documents", "EVNONEX BIM AI", "Exports"), path);
             Assert.Contains("r1", File.ReadAllText(path));
         }
+
+        var cost = (string)(await _f.Send("export:pdf", new { type = "cost", id = "c1" }))["data"]!["path"]!;
+        Assert.StartsWith("Cost Analysis Report c1", File.ReadAllText(cost));
     }
 
     [Fact]

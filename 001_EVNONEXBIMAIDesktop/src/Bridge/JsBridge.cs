@@ -292,8 +292,9 @@ public class JsBridge
         var project = await _projectRepo.GetByIdAsync(id);
         if (project == null) return Resp(false, "Not found");
         var jObj = project as JObject ?? JObject.FromObject(project);
+        // A locked project keeps its PIN until project:unlock is given that PIN.
+        if (jObj["IsLocked"]?.Value<bool>() ?? false) return Resp(false, "Project is already locked");
         jObj["IsLocked"] = true;
-        // Locking again overwrites any existing PIN without asking for the old one.
         jObj["LockPin"] = pin;
         await _projectRepo.UpdateAsync(jObj);
         return Resp(true, "Project locked");

@@ -47,8 +47,8 @@ namespace EVNONEX.BIM.AI.Desktop.Services
         /// </summary>
         public async Task<object> AnalyseDocumentAsync(string filePath, string country, string firmType)
         {
-            // A missing file returns success = false and no data. Every other path, including read
-            // errors, returns success = true.
+            // A missing or unreadable file returns success = false and no data. Every other path
+            // returns success = true.
             if (!File.Exists(filePath))
                 return new { success = false, error = "File not found" };
 
@@ -89,10 +89,7 @@ namespace EVNONEX.BIM.AI.Desktop.Services
             }
             catch (Exception ex)
             {
-                // A read failure does not abort the analysis. The error text becomes the content,
-                // so keyword and entity extraction still run and the result still reports success
-                // = true.
-                content = $"[Error reading: {ex.Message}]";
+                return new { success = false, error = $"Error reading: {ex.Message}" };
             }
 
             // Truncate for analysis

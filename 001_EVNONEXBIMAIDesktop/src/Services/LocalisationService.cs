@@ -261,7 +261,7 @@ public class ExportService : IExportService
     public async Task<string> ExportComplianceReportAsync(string reportId, string format)
     {
         var outputDir = GetOutputDirectory();
-        var fileName = $"EVNONEX_Compliance_Report_{DateTime.Now:yyyyMMdd_HHmmss}.{format}";
+        var fileName = $"EVNONEX_Compliance_Report_{DateTime.Now:yyyyMMdd_HHmmssfff}.{format}";
         var filePath = Path.Combine(outputDir, fileName);
 
         await Task.Delay(1000); // Simulate export
@@ -274,7 +274,7 @@ public class ExportService : IExportService
     public async Task<string> ExportCostReportAsync(string reportId, string format)
     {
         var outputDir = GetOutputDirectory();
-        var fileName = $"EVNONEX_Cost_Analysis_{DateTime.Now:yyyyMMdd_HHmmss}.{format}";
+        var fileName = $"EVNONEX_Cost_Analysis_{DateTime.Now:yyyyMMdd_HHmmssfff}.{format}";
         var filePath = Path.Combine(outputDir, fileName);
 
         await Task.Delay(1000);
@@ -286,17 +286,17 @@ public class ExportService : IExportService
 
     public async Task<string> ExportToPDFAsync(string dataType, string id)
     {
-        return await ExportComplianceReportAsync(id, "pdf");
+        return dataType == "cost" ? await ExportCostReportAsync(id, "pdf") : await ExportComplianceReportAsync(id, "pdf");
     }
 
     public async Task<string> ExportToExcelAsync(string dataType, string id)
     {
-        return await ExportCostReportAsync(id, "xlsx");
+        return dataType == "compliance" ? await ExportComplianceReportAsync(id, "xlsx") : await ExportCostReportAsync(id, "xlsx");
     }
 
     public async Task<string> ExportToWordAsync(string dataType, string id)
     {
-        return await ExportComplianceReportAsync(id, "docx");
+        return dataType == "cost" ? await ExportCostReportAsync(id, "docx") : await ExportComplianceReportAsync(id, "docx");
     }
 
     private string GetOutputDirectory()
