@@ -22,13 +22,20 @@ public class IfcComplianceCostTests
         Assert.Equal("IFC4", (string)data["ifcSchemaVersion"]!);
         Assert.Equal(new[] { "Concrete" }, data["materials"]!.Values<string>());
         Assert.Equal(new[] { "Level 01", "Level 02" }, data["storeys"]!.Select(s => (string)s["name"]!));
-        Assert.Equal(1, (int)data["storeys"]![0]!["elementCount"]!);
+        Assert.Equal(new[] { 3, 0 }, data["storeys"]!.Select(s => (int)s["elementCount"]!));
         Assert.Equal(2, (int)data["entities"]!["walls"]!);
         Assert.Equal(5, (int)data["entities"]!["total"]!);
 
         var missing = await _f.Send("ifc:parse", new { filePath = Path.Combine(_f.Home, "missing.ifc") });
         Assert.False((bool)missing["success"]!);
         Assert.Equal("File not found", (string)missing["message"]!);
+
+        var prefixed = _f.WriteFile("storeys.ifc",
+            "ISO-10303-21;\nHEADER;\nENDSEC;\nDATA;\n#1=IFCBUILDINGSTOREY('1',$,'A',$,$,$,$,$,.ELEMENT.,0.);\n" +
+            "#10=IFCBUILDINGSTOREY('2',$,'B',$,$,$,$,$,.ELEMENT.,0.);\n#12=IFCWALL('3',$,'W',$,$,$,$,$,$);\n" +
+            "#13=IFCRELCONTAINEDINSPATIALSTRUCTURE('4',$,$,$,(#12),#10);\nENDSEC;\n");
+        var storeys = (await _f.Send("ifc:parse", new { filePath = prefixed }))["data"]!["storeys"]!;
+        Assert.Equal(new[] { 0, 1 }, storeys.Select(s => (int)s["elementCount"]!));
     }
 
     [Fact]
@@ -100,6 +107,9 @@ public class IfcComplianceCostTests
         Assert.False((bool)unknown["success"]!);
         Assert.Equal("Not found", (string)unknown["message"]!);
 
+        var bim = (await _f.Send("compliance:run-audit", new { projectId = "p1", country = "UK", categories = new[] { "BIM Level 2" } }))["data"]!;
+        Assert.Equal("UK-BIM-L2", (string)bim["results"]!.Single()["code"]!);
+
         var empty = (await _f.Send("compliance:run-audit", new { projectId = "p2", country = "XX" }))["data"]!;
         Assert.Equal("Fail", (string)empty["overallStatus"]!);
     }
@@ -119,6 +129,8 @@ public class IfcComplianceCostTests
             Assert.Equal(level, (string)analysis["metrics"]!["riskLevel"]!);
             Assert.Equal(2000d, (double)analysis["metrics"]!["costPerSqm"]!);
             Assert.Equal("Below market average", (string)analysis["benchmarkComparison"]!["position"]!);
+            var month = analysis["forecasts"]![0]!;
+            Assert.True((double)month["worstCase"]! > (double)month["forecastedCost"]! && (double)month["forecastedCost"]! > (double)month["bestCase"]!);
         }
     }
 

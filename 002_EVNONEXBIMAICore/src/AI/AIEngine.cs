@@ -321,8 +321,8 @@ namespace EVNONEX.BIM.AI.Core.AI
             var keyTopics = new List<string>();
             var complianceRefs = new List<string>();
             var riskCount = 0;
-            // A later match overwrites criticality, so "fire_access" ends as High and not
-            // Critical; the order of the checks decides the result.
+            // Access and energy raise criticality to High but never lower a Critical one, so
+            // "fire_access" stays Critical.
             var criticality = "Low";
 
             // Topic extraction from filename (industry terms)
@@ -334,8 +334,8 @@ namespace EVNONEX.BIM.AI.Core.AI
             if (lower.Contains("fire")) { keyTopics.Add("Fire Safety"); complianceRefs.Add("Approved Document B"); riskCount++; criticality = "Critical"; }
             if (lower.Contains("mep") || lower.Contains("mechanical") || lower.Contains("electrical")) { keyTopics.Add("MEP Services"); }
             if (lower.Contains("arch")) { keyTopics.Add("Architecture"); }
-            if (lower.Contains("access")) { keyTopics.Add("Accessibility"); complianceRefs.Add("Approved Document M"); criticality = "High"; }
-            if (lower.Contains("energy") || lower.Contains("thermal")) { keyTopics.Add("Energy Performance"); complianceRefs.Add("Approved Document L"); criticality = "High"; }
+            if (lower.Contains("access")) { keyTopics.Add("Accessibility"); complianceRefs.Add("Approved Document M"); if (criticality != "Critical") criticality = "High"; }
+            if (lower.Contains("energy") || lower.Contains("thermal")) { keyTopics.Add("Energy Performance"); complianceRefs.Add("Approved Document L"); if (criticality != "Critical") criticality = "High"; }
             if (lower.Contains("drainage")) { keyTopics.Add("Drainage"); complianceRefs.Add("Approved Document H"); }
             if (lower.Contains("acoustic") || lower.Contains("sound")) { keyTopics.Add("Acoustics"); complianceRefs.Add("Approved Document E"); }
             if (lower.Contains("bim") || extension == ".ifc") { keyTopics.Add("BIM Coordination"); complianceRefs.Add("ISO 19650-2"); }

@@ -3,8 +3,9 @@ using EVNONEX.BIM.AI.Core.Standards;
 namespace EVNONEX.BIM.AI.Core.Analyzers;
 
 /// <summary>
-/// Runs a simulated compliance audit: every standard returned for the country becomes one check
-/// with a randomly drawn status, then counts, score and summary are built from those checks.
+/// Runs a simulated compliance audit: every standard of the requested categories for the country
+/// becomes one check with a randomly drawn status, then counts, score and summary are built from
+/// those checks.
 /// </summary>
 public class ComplianceAnalyser : IComplianceAnalyser
 {
@@ -17,10 +18,11 @@ public class ComplianceAnalyser : IComplianceAnalyser
 
     public async Task<object> RunAuditAsync(string projectId, string country, List<string> categories, List<string> filePaths)
     {
-        // Categories are not passed on here, so every standard for the country is checked
-        // regardless of the requested categories; file paths reach each check but do not affect
+        // An empty category list checks every standard for the country; otherwise only standards
+        // whose category is listed, ignoring case. File paths reach each check but do not affect
         // its outcome.
-        var standards = await _standardsEngine.GetStandardsAsync(country, null);
+        var standards = (await _standardsEngine.GetStandardsAsync(country, null))
+            .Where(s => categories.Count == 0 || categories.Contains((s as StandardRecord)?.Category ?? "", StringComparer.OrdinalIgnoreCase));
         var results = new List<object>();
         int totalChecks = 0;
         int passed = 0, failed = 0, warnings = 0;

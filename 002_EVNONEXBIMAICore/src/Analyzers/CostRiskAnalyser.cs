@@ -290,8 +290,8 @@ public class CostRiskAnalyser : ICostRiskAnalyser
         var baseDate = DateTime.UtcNow;
 
         // Month i forecasts the budget times (1 + 0.004·i), so month 12 is +4.8%, the figure
-        // quoted in the insights text. "worstCase" sits 2% below the forecast and "bestCase" 3%
-        // above it, each as a share of the budget.
+        // quoted in the insights text. "worstCase" sits 3% above the forecast and "bestCase" 2%
+        // below it, each as a share of the budget.
         for (int i = 1; i <= 12; i++)
         {
             var multiplier = 1 + (i * 0.004);
@@ -299,8 +299,8 @@ public class CostRiskAnalyser : ICostRiskAnalyser
             {
                 date = baseDate.AddMonths(i),
                 forecastedCost = Math.Round(totalBudget * multiplier, 2),
-                worstCase = Math.Round(totalBudget * (multiplier - 0.02), 2),
-                bestCase = Math.Round(totalBudget * (multiplier + 0.03), 2),
+                worstCase = Math.Round(totalBudget * (multiplier + 0.03), 2),
+                bestCase = Math.Round(totalBudget * (multiplier - 0.02), 2),
                 confidence = Math.Max(60, 95 - (i * 2.5))
             });
         }

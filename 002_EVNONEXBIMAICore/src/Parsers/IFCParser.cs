@@ -671,11 +671,13 @@ public class IFCParser : IIFCParser
     /// </summary>
     private static int CountContainedElements(Dictionary<int, STEPEntity> entities, int storeyId)
     {
-        // This counts containment relations whose parameter text contains "#" followed by the
-        // storey id. It does not count the elements listed inside each relation.
-        return entities.Values.Count(e =>
-            e.EntityType.Equals("IFCRELCONTAINEDINSPATIALSTRUCTURE", StringComparison.OrdinalIgnoreCase) &&
-            e.Parameters.Contains($"#{storeyId}"));
+        // Each containment relation whose RelatingStructure (position 5) is the storey adds the
+        // elements listed in its RelatedElements (position 4).
+        return entities.Values
+            .Where(e => e.EntityType.Equals("IFCRELCONTAINEDINSPATIALSTRUCTURE", StringComparison.OrdinalIgnoreCase))
+            .Select(e => SplitParameters(e.Parameters))
+            .Where(p => p.Count > 5 && p[5] == $"#{storeyId}")
+            .Sum(p => p[4].Count(c => c == '#'));
     }
 
     /// <summary>
