@@ -48,8 +48,6 @@ internal class KnowledgeGraph
             // with the invariant culture keeps the substring tests below independent of the user's
             // UI culture.
             var titleL = e.Title.ToLowerInvariant();
-            // tagsL is computed but not read below; tag matching goes through e.Tags directly.
-            var tagsL = string.Join(" ", e.Tags).ToLowerInvariant();
             var contentL = e.Content.ToLowerInvariant();
 
             foreach (var kw in keywords)
