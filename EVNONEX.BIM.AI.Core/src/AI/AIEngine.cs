@@ -463,7 +463,7 @@ namespace EVNONEX.BIM.AI.Core.AI
 
         private bool IsComplianceRelevant(string fileName, string extension)
         {
-            // The lowerIn-variant extension is expected from the caller; the name is lower-cased
+            // The lower-cased extension is expected from the caller; the name is lower-cased
             // here for each check.
             return extension == ".ifc" || extension == ".bcf" ||
                    fileName.ToLowerInvariant().Contains("compliance") ||
@@ -503,7 +503,7 @@ namespace EVNONEX.BIM.AI.Core.AI
         private List<object> GenerateCountryComplianceSuggestions(string country)
         {
             // An unknown code is used as it stands in the suggestion text.
-            var standard = GetCountryName(country);
+            var countryName = GetCountryName(country);
             return new List<object>
             {
                 new {
@@ -511,7 +511,7 @@ namespace EVNONEX.BIM.AI.Core.AI
                     // SuggestComplianceFixesAsync sums them.
                     priority = "High",
                     area = "Fire Safety",
-                    suggestion = $"Ensure all escape routes comply with minimum width requirements for {standard}. Verify fire compartmentation and fire-rated elements in the BIM model.",
+                    suggestion = $"Ensure all escape routes comply with minimum width requirements for {countryName}. Verify fire compartmentation and fire-rated elements in the BIM model.",
                     estimatedEffort = "2-3 days",
                     estimatedScoreImpact = 5.0,
                     scoreImpactDisplay = "+5% score improvement"
