@@ -83,30 +83,29 @@ public class ComplianceAnalyser : IComplianceAnalyser
         // Anything that is not a StandardRecord yields an "Error" result carrying no code or name.
         if (std == null) return new { status = "Error", description = "Invalid standard" };
         
-        var random = new Random();
-        var result = random.NextDouble();
+        var draw = new Random().NextDouble();
         
         string status;
-        string description;
+        string finding;
         string recommendation;
         // Draws above 0.75 pass (about 25%), above 0.4 warn (about 35%), and the rest fail (about
         // 40%).
-        if (result > 0.75)
+        if (draw > 0.75)
         {
             status = "Pass";
-            description = $"All requirements under {std.Code} have been met.";
+            finding = $"All requirements under {std.Code} have been met.";
             recommendation = "No action required.";
         }
-        else if (result > 0.4)
+        else if (draw > 0.4)
         {
             status = "Warning";
-            description = $"Partial compliance detected for {std.Code}. Some documentation may require review.";
+            finding = $"Partial compliance detected for {std.Code}. Some documentation may require review.";
             recommendation = $"Review {std.Name} requirements and ensure all documentation is up to date. Consider engaging a specialist reviewer.";
         }
         else
         {
             status = "Fail";
-            description = $"Non-compliance identified for {std.Code}. Required standards not fully met.";
+            finding = $"Non-compliance identified for {std.Code}. Required standards not fully met.";
             recommendation = $"Immediate action required: Review {std.Name} ({std.Version}) and address all identified gaps. Consult with compliance specialist.";
         }
 
@@ -122,7 +121,7 @@ public class ComplianceAnalyser : IComplianceAnalyser
             status,
             severity = std.Severity,
             description = std.Description,
-            finding = description,
+            finding,
             clause = $"Compliance with {std.Code} - {std.Name} ({std.Version})",
             recommendation,
             version = std.Version,
