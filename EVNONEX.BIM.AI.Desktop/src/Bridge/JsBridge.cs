@@ -531,25 +531,24 @@ public class JsBridge
     private async Task<string> ExportToPDF(JObject payload)
     {
         var type = payload["type"]?.ToString() ?? "";
-        // The "id" field is passed to the export service as its data argument.
-        var data = payload["id"]?.ToString() ?? "";
-        var path = await _exportService.ExportToPDFAsync(type, data);
+        var id = payload["id"]?.ToString() ?? "";
+        var path = await _exportService.ExportToPDFAsync(type, id);
         return Resp(true, "OK", new { path });
     }
 
     private async Task<string> ExportToExcel(JObject payload)
     {
         var type = payload["type"]?.ToString() ?? "";
-        var data = payload["id"]?.ToString() ?? "";
-        var path = await _exportService.ExportToExcelAsync(type, data);
+        var id = payload["id"]?.ToString() ?? "";
+        var path = await _exportService.ExportToExcelAsync(type, id);
         return Resp(true, "OK", new { path });
     }
 
     private async Task<string> ExportToWord(JObject payload)
     {
         var type = payload["type"]?.ToString() ?? "";
-        var data = payload["id"]?.ToString() ?? "";
-        var path = await _exportService.ExportToWordAsync(type, data);
+        var id = payload["id"]?.ToString() ?? "";
+        var path = await _exportService.ExportToWordAsync(type, id);
         return Resp(true, "OK", new { path });
     }
     #endregion
